@@ -1,0 +1,262 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal unsafe partial class Module
+{
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void DestroyException(exception* error);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void DestroyString(std.f* text);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern sbyte* GetStringChars(std.f* text);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void delete(void* memory);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void ReleaseMemory(void* memory);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void DestroyLengthError(std.t* error);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern std.f* ConstructLengthError(std.t* error, std.f* message);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void __CxxUnregisterExceptionObject(void* exceptionObject, int state);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void InitLengthError(sbyte* message, std.t* error);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SpecialName]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern std.t* LengthErrorCtor(std.t* error, int value, int flags);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int __CxxQueryExceptionSize();
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int __CxxDetectRethrow(void* exceptionPointers);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* handler);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int dotnet_dot(sbyte* input, sbyte* output, sbyte* format);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SpecialName]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern std.f* CopyString(std.f* target, std.f* source);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SpecialName]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern exception* CopyException(exception* target, exception* source);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void* @new(uint size);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void ReadLayout(sbyte* text, dotpp.dot_size* size, std.p* vertices, std.q* edges);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void Pobsclose(vconfig_s* config);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern Pbarrier_t* Ppolybarriers2(Ppoly_t* polygons, int count);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern vconfig_s* Pobsopen2(Ppoly_t* polygons, int count);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void* Allocate(uint size);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void freepoly(Ppoly_t polygon);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int Proutespline(Pedge_t* barriers, int barrierCount, Ppoly_t path, Pxy_t* endSlopes, Ppoly_t* output);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern int Pobspath(vconfig_s* config, Pxy_t start, int startPolygon, Pxy_t end, int endPolygon, Ppoly_t* output);
+
+	public static sbyte* LogicErrorWhat(std.logic_error* error)
+	{
+		// The message string sits 12 bytes into the error object, so this offset must match the
+		// native layout.
+		return GetStringChars((std.f*)((byte*)error + 12));
+	}
+
+	[SpecialName]
+	public static dotpp.dot_size* InitSize(dotpp.dot_size* size)
+	{
+		*(int*)size = 0;
+		*(int*)((byte*)size + 4) = 0;
+		return size;
+	}
+
+	public static std.r.const_iterator* PositionsBegin(std.r* positions, std.r.const_iterator* iterator)
+	{
+		*(int*)iterator = *(int*)((byte*)positions + 4);
+		return iterator;
+	}
+
+	public static std.r.const_iterator* PositionsEnd(std.r* positions, std.r.const_iterator* iterator)
+	{
+		*(int*)iterator = *(int*)((byte*)positions + 8);
+		return iterator;
+	}
+
+	[SpecialName]
+	public static std.p* InitVertexList(std.p* list)
+	{
+		*(int*)((byte*)list + 4) = (int)dz(list);
+		*(int*)((byte*)list + 8) = 0;
+		return list;
+	}
+
+	public static void DestroyVertexList(std.p* list)
+	{
+		// The nodes are cleared before the head node is deleted, and the head field is zeroed
+		// afterwards so a second destroy does not free it again.
+		eb(list);
+		@delete((void*)*(int*)((byte*)list + 4));
+		*(int*)((byte*)list + 4) = 0;
+	}
+
+	public static std.p.iterator* VertexListEnd(std.p* list, std.p.iterator* iterator)
+	{
+		*(int*)iterator = *(int*)((byte*)list + 4);
+		return iterator;
+	}
+
+	[SpecialName]
+	public static std.q* InitEdgeList(std.q* list)
+	{
+		*(int*)((byte*)list + 4) = (int)ea(list);
+		*(int*)((byte*)list + 8) = 0;
+		return list;
+	}
+
+	public static void DestroyEdgeList(std.q* list)
+	{
+		// The nodes are cleared before the head node is freed, and the head field is then zeroed
+		// so the list is not freed twice.
+		ec(list);
+		@delete((void*)*(int*)((byte*)list + 4));
+		*(int*)((byte*)list + 4) = 0;
+	}
+
+	public static std.q.iterator* EdgeListEnd(std.q* list, std.q.iterator* iterator)
+	{
+		*(int*)iterator = *(int*)((byte*)list + 4);
+		return iterator;
+	}
+
+	public static dotpp.dot_vertex* GetVertex(std.p.const_iterator* iterator)
+	{
+		// The node payload starts 8 bytes in, after the two link pointers.
+		return (dotpp.dot_vertex*)(*(byte**)iterator + 8);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static bool VertexIteratorsDiffer(std.p.const_iterator* iterator, std.p.const_iterator* right)
+	{
+		// Iterators are compared by their node addresses alone.
+		return *(int*)iterator != *(int*)right;
+	}
+
+	public static dotpp.dot_edge* GetEdge(std.q.const_iterator* iterator)
+	{
+		return (dotpp.dot_edge*)(*(byte**)iterator + 8);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static bool EdgeIteratorsDiffer(std.q.const_iterator* iterator, std.q.const_iterator* right)
+	{
+		return *(int*)iterator != *(int*)right;
+	}
+
+	public static dotpp.dot_pos* GetPosition(std.r.const_iterator* iterator)
+	{
+		return *(dotpp.dot_pos**)iterator;
+	}
+
+	public static std.r.const_iterator* NextPosition(std.r.const_iterator* iterator)
+	{
+		*(int*)iterator = *(int*)iterator + 16;
+		return iterator;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static bool PositionIteratorsDiffer(std.r.const_iterator* iterator, std.r.const_iterator* right)
+	{
+		return *(int*)iterator != *(int*)right;
+	}
+
+	public static void DestroyPositions(std.r* positions)
+	{
+		// A null first pointer means nothing was allocated, so the delete is skipped.
+		uint first = (uint)(*(int*)((byte*)positions + 4));
+		if (first != 0u)
+		{
+			@delete((void*)first);
+		}
+		*(int*)((byte*)positions + 4) = 0;
+		*(int*)((byte*)positions + 8) = 0;
+		*(int*)((byte*)positions + 12) = 0;
+	}
+
+	public static void DestroyVertexNode(std.bh._Node* node)
+	{
+		// The vertex string is the payload at offset 8 of the node.
+		std.f* text = (std.f*)((byte*)node + 8);
+		DestroyString(text);
+	}
+
+	public static void DestroyEdgeNode(std.bj._Node* node)
+	{
+		ei((dotpp.dot_edge*)((byte*)node + 8));
+	}
+
+	public static void DestroyVertex(dotpp.dot_vertex* vertex)
+	{
+		// The vertex begins with its string, so its address is also the string's address.
+		DestroyString((std.f*)vertex);
+	}
+}
