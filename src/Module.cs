@@ -8,18 +8,22 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void DestroyException(exception* error);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void DestroyString(std.f* text);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern sbyte* GetStringChars(std.f* text);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void delete(void* memory);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ReleaseMemory(void* memory);
@@ -61,6 +65,7 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* handler);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int dotnet_dot(sbyte* input, sbyte* output, sbyte* format);
@@ -79,38 +84,47 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void* @new(uint size);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ReadLayout(sbyte* text, dotpp.dot_size* size, std.p* vertices, std.q* edges);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void Pobsclose(vconfig_s* config);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern Pbarrier_t* Ppolybarriers2(Ppoly_t* polygons, int count);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern vconfig_s* Pobsopen2(Ppoly_t* polygons, int count);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void* Allocate(uint size);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void freepoly(Ppoly_t polygon);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int Proutespline(Pedge_t* barriers, int barrierCount, Ppoly_t path, Pxy_t* endSlopes, Ppoly_t* output);
 
+	[DllImport("libdotpp.so")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int Pobspath(vconfig_s* config, Pxy_t start, int startPolygon, Pxy_t end, int endPolygon, Ppoly_t* output);
@@ -132,21 +146,21 @@ internal unsafe partial class Module
 
 	public static std.r.const_iterator* PositionsBegin(std.r* positions, std.r.const_iterator* iterator)
 	{
-		*(int*)iterator = *(int*)((byte*)positions + 4);
+		*(long*)iterator = *(long*)((byte*)positions + 8);
 		return iterator;
 	}
 
 	public static std.r.const_iterator* PositionsEnd(std.r* positions, std.r.const_iterator* iterator)
 	{
-		*(int*)iterator = *(int*)((byte*)positions + 8);
+		*(long*)iterator = *(long*)((byte*)positions + 16);
 		return iterator;
 	}
 
 	[SpecialName]
 	public static std.p* InitVertexList(std.p* list)
 	{
-		*(int*)((byte*)list + 4) = (int)dz(list);
-		*(int*)((byte*)list + 8) = 0;
+		*(long*)((byte*)list + 8) = (long)dz(list);
+		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
 
@@ -155,21 +169,21 @@ internal unsafe partial class Module
 		// The nodes are cleared before the head node is deleted, and the head field is zeroed
 		// afterwards so a second destroy does not free it again.
 		eb(list);
-		@delete((void*)*(int*)((byte*)list + 4));
-		*(int*)((byte*)list + 4) = 0;
+		@delete((void*)*(long*)((byte*)list + 8));
+		*(long*)((byte*)list + 8) = 0;
 	}
 
 	public static std.p.iterator* VertexListEnd(std.p* list, std.p.iterator* iterator)
 	{
-		*(int*)iterator = *(int*)((byte*)list + 4);
+		*(long*)iterator = *(long*)((byte*)list + 8);
 		return iterator;
 	}
 
 	[SpecialName]
 	public static std.q* InitEdgeList(std.q* list)
 	{
-		*(int*)((byte*)list + 4) = (int)ea(list);
-		*(int*)((byte*)list + 8) = 0;
+		*(long*)((byte*)list + 8) = (long)ea(list);
+		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
 
@@ -178,38 +192,38 @@ internal unsafe partial class Module
 		// The nodes are cleared before the head node is freed, and the head field is then zeroed
 		// so the list is not freed twice.
 		ec(list);
-		@delete((void*)*(int*)((byte*)list + 4));
-		*(int*)((byte*)list + 4) = 0;
+		@delete((void*)*(long*)((byte*)list + 8));
+		*(long*)((byte*)list + 8) = 0;
 	}
 
 	public static std.q.iterator* EdgeListEnd(std.q* list, std.q.iterator* iterator)
 	{
-		*(int*)iterator = *(int*)((byte*)list + 4);
+		*(long*)iterator = *(long*)((byte*)list + 8);
 		return iterator;
 	}
 
 	public static dotpp.dot_vertex* GetVertex(std.p.const_iterator* iterator)
 	{
-		// The node payload starts 8 bytes in, after the two link pointers.
-		return (dotpp.dot_vertex*)(*(byte**)iterator + 8);
+		// The node payload starts 16 bytes in, after the two link pointers.
+		return (dotpp.dot_vertex*)(*(byte**)iterator + 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public static bool VertexIteratorsDiffer(std.p.const_iterator* iterator, std.p.const_iterator* right)
 	{
 		// Iterators are compared by their node addresses alone.
-		return *(int*)iterator != *(int*)right;
+		return *(long*)iterator != *(long*)right;
 	}
 
 	public static dotpp.dot_edge* GetEdge(std.q.const_iterator* iterator)
 	{
-		return (dotpp.dot_edge*)(*(byte**)iterator + 8);
+		return (dotpp.dot_edge*)(*(byte**)iterator + 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public static bool EdgeIteratorsDiffer(std.q.const_iterator* iterator, std.q.const_iterator* right)
 	{
-		return *(int*)iterator != *(int*)right;
+		return *(long*)iterator != *(long*)right;
 	}
 
 	public static dotpp.dot_pos* GetPosition(std.r.const_iterator* iterator)
@@ -219,39 +233,39 @@ internal unsafe partial class Module
 
 	public static std.r.const_iterator* NextPosition(std.r.const_iterator* iterator)
 	{
-		*(int*)iterator = *(int*)iterator + 16;
+		*(long*)iterator = *(long*)iterator + 16;
 		return iterator;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public static bool PositionIteratorsDiffer(std.r.const_iterator* iterator, std.r.const_iterator* right)
 	{
-		return *(int*)iterator != *(int*)right;
+		return *(long*)iterator != *(long*)right;
 	}
 
 	public static void DestroyPositions(std.r* positions)
 	{
 		// A null first pointer means nothing was allocated, so the delete is skipped.
-		uint first = (uint)(*(int*)((byte*)positions + 4));
-		if (first != 0u)
+		ulong first = (ulong)(*(long*)((byte*)positions + 8));
+		if (first != 0uL)
 		{
 			@delete((void*)first);
 		}
-		*(int*)((byte*)positions + 4) = 0;
-		*(int*)((byte*)positions + 8) = 0;
-		*(int*)((byte*)positions + 12) = 0;
+		*(long*)((byte*)positions + 8) = 0;
+		*(long*)((byte*)positions + 16) = 0;
+		*(long*)((byte*)positions + 24) = 0;
 	}
 
 	public static void DestroyVertexNode(std.bh._Node* node)
 	{
-		// The vertex string is the payload at offset 8 of the node.
-		std.f* text = (std.f*)((byte*)node + 8);
+		// The vertex string is the payload at offset 16 of the node.
+		std.f* text = (std.f*)((byte*)node + 16);
 		DestroyString(text);
 	}
 
 	public static void DestroyEdgeNode(std.bj._Node* node)
 	{
-		ei((dotpp.dot_edge*)((byte*)node + 8));
+		ei((dotpp.dot_edge*)((byte*)node + 16));
 	}
 
 	public static void DestroyVertex(dotpp.dot_vertex* vertex)

@@ -1,0 +1,201 @@
+using System.Runtime.InteropServices;
+
+// The native types that Module's functions take, laid out as the structs of native/dotpp.c in a
+// 64-bit process, where every pointer slot is 8 bytes. Native code fills their fields.
+#pragma warning disable 0649
+
+internal struct exception
+{
+}
+
+internal struct _s__ThrowInfo
+{
+}
+
+internal struct Pxy_t
+{
+	public double x;
+	public double y;
+}
+
+internal unsafe struct Ppoly_t
+{
+	public Pxy_t* ps;
+	public int pn;
+}
+
+internal struct Pedge_t
+{
+	public Pxy_t a;
+	public Pxy_t b;
+}
+
+internal struct vconfig_s
+{
+}
+
+// The barrier edges that Ppolybarriers2 returns, with their count.
+internal unsafe struct Pbarrier_t
+{
+	public Pedge_t* edges;
+	public int count;
+}
+
+namespace std
+{
+	// A string: the pointer to its characters.
+	[StructLayout(LayoutKind.Sequential, Size = 8)]
+	internal struct f
+	{
+	}
+
+	internal struct t
+	{
+	}
+
+	internal struct logic_error
+	{
+	}
+
+	// The list of dot_vertex, and q that of dot_edge: a reserved slot, the head node, the size.
+	[StructLayout(LayoutKind.Sequential, Size = 24)]
+	internal struct p
+	{
+		[StructLayout(LayoutKind.Sequential, Size = 8)]
+		internal struct iterator
+		{
+		}
+
+		[StructLayout(LayoutKind.Sequential, Size = 8)]
+		internal struct const_iterator
+		{
+		}
+	}
+
+	[StructLayout(LayoutKind.Sequential, Size = 24)]
+	internal struct q
+	{
+		[StructLayout(LayoutKind.Sequential, Size = 8)]
+		internal struct iterator
+		{
+		}
+
+		[StructLayout(LayoutKind.Sequential, Size = 8)]
+		internal struct const_iterator
+		{
+		}
+	}
+
+	// The vector of dot_pos: a reserved slot, then first, last and end.
+	[StructLayout(LayoutKind.Sequential, Size = 32)]
+	internal struct r
+	{
+		[StructLayout(LayoutKind.Sequential, Size = 8)]
+		internal struct const_iterator
+		{
+		}
+	}
+
+	// The list nodes: two links, then the dot_vertex or dot_edge.
+	internal struct bh
+	{
+		[StructLayout(LayoutKind.Sequential, Size = 40)]
+		internal struct _Node
+		{
+		}
+	}
+
+	internal struct bj
+	{
+		[StructLayout(LayoutKind.Sequential, Size = 48)]
+		internal struct _Node
+		{
+		}
+	}
+}
+
+namespace dotpp
+{
+	internal struct dot_size
+	{
+		public int width;
+		public int height;
+	}
+
+	internal struct dot_pos
+	{
+		public double x;
+		public double y;
+	}
+
+	internal struct dot_vertex
+	{
+		public std.f name;
+		public dot_pos pos;
+	}
+
+	internal struct dot_edge
+	{
+		public std.r positions;
+	}
+}
+
+internal unsafe partial class Module
+{
+	public static std.bh._Node* dz(std.p* list)
+	{
+		return (std.bh._Node*)NewHead((uint)sizeof(std.bh._Node));
+	}
+
+	public static std.bj._Node* ea(std.q* list)
+	{
+		return (std.bj._Node*)NewHead((uint)sizeof(std.bj._Node));
+	}
+
+	public static void eb(std.p* list)
+	{
+		ClearList((byte*)list, false);
+	}
+
+	public static void ec(std.q* list)
+	{
+		ClearList((byte*)list, true);
+	}
+
+	public static void ei(dotpp.dot_edge* edge)
+	{
+		DestroyPositions(&edge->positions);
+	}
+
+	// A list's head node is linked to itself, as the head of an empty list is.
+	private static byte* NewHead(uint size)
+	{
+		byte* head = (byte*)@new(size);
+		*(byte**)head = head;
+		*(byte**)(head + 8) = head;
+		return head;
+	}
+
+	// Destroys each node's value and deletes the node, leaving the head linked to itself.
+	private static void ClearList(byte* list, bool edges)
+	{
+		byte* head = *(byte**)(list + 8);
+		for (byte* node = *(byte**)head; node != head; )
+		{
+			byte* next = *(byte**)node;
+			if (edges)
+			{
+				DestroyEdgeNode((std.bj._Node*)node);
+			}
+			else
+			{
+				DestroyVertexNode((std.bh._Node*)node);
+			}
+			@delete(node);
+			node = next;
+		}
+		*(byte**)head = head;
+		*(byte**)(head + 8) = head;
+		*(long*)(list + 16) = 0;
+	}
+}

@@ -1,0 +1,78 @@
+/* The native half of NGraphviz: the heap, strings, lists and vectors that Module's helpers read,
+ * and the calls into Debian's Graphviz libraries (gvc, cgraph, pathplan). */
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <graphviz/gvc.h>
+#include <graphviz/pathplan.h>
+
+/* libpathplan's own, which Debian ships without a header. */
+vconfig_t *Pobsopen(Ppoly_t **obs, int n_obs);
+
+/* Layouts read by Module.cs, where every pointer slot is 8 bytes; a dot_pos is a pointf. */
+typedef struct dot_string {
+    char *chars;
+} dot_string;
+
+typedef struct dot_size {
+    int width, height;
+} dot_size;
+
+typedef struct dot_vertex {
+    dot_string name;
+    pointf pos;
+} dot_vertex;
+
+/* A vector: a reserved slot, then first, last and end. */
+typedef struct dot_edge {
+    void *reserved;
+    pointf *first, *last, *end;
+} dot_edge;
+
+/* A list node's two links; its value follows them. */
+typedef struct dot_node {
+    struct dot_node *next, *prev;
+} dot_node;
+
+/* A list: a reserved slot, the head node (linked to itself when empty) and the size. */
+typedef struct dot_list {
+    void *reserved;
+    dot_node *head;
+    size_t size;
+} dot_list;
+
+typedef struct Pbarrier_t {
+    Pedge_t *edges;
+    int count;
+} Pbarrier_t;
+
+void *new(unsigned int size)
+{
+    return malloc(size);
+}
+
+void delete(void *memory)
+{
+    free(memory);
+}
+
+void *Allocate(unsigned int size)
+{
+    return malloc(size);
+}
+
+void ReleaseMemory(void *memory)
+{
+    free(memory);
+}
+
+void DestroyString(dot_string *text)
+{
+    free(text->chars);
+    text->chars = NULL;
+}
+
+char *GetStringChars(dot_string *text)
+{
+    return text->chars;
+}
