@@ -76,3 +76,50 @@ char *GetStringChars(dot_string *text)
 {
     return text->chars;
 }
+
+/* Pathplan takes its polygons as an array of pointers. */
+static Ppoly_t **PolygonPointers(Ppoly_t *polygons, int count)
+{
+    Ppoly_t **pointers = malloc((count + 1) * sizeof(Ppoly_t *));
+    int i;
+
+    for (i = 0; i < count; i++)
+        pointers[i] = &polygons[i];
+    return pointers;
+}
+
+/* Pobsopen needs each polygon clockwise (negative signed area, y up), or Pobspath never ends: a
+ * polygon given the other way is turned round in place. */
+vconfig_t *Pobsopen2(Ppoly_t *polygons, int count)
+{
+    Ppoly_t **pointers = PolygonPointers(polygons, count);
+    vconfig_t *config;
+    int i, j;
+
+    for (i = 0; i < count; i++) {
+        Ppoint_t *ps = polygons[i].ps, swap;
+        int n = polygons[i].pn;
+        double area = 0;
+
+        for (j = 0; j < n; j++)
+            area += ps[j].x * ps[(j + 1) % n].y - ps[(j + 1) % n].x * ps[j].y;
+        for (j = 0; area > 0 && j < n / 2; j++) {
+            swap = ps[j];
+            ps[j] = ps[n - 1 - j];
+            ps[n - 1 - j] = swap;
+        }
+    }
+    config = Pobsopen(pointers, count);
+    free(pointers);
+    return config;
+}
+
+Pbarrier_t *Ppolybarriers2(Ppoly_t *polygons, int count)
+{
+    Pbarrier_t *barriers = calloc(1, sizeof(Pbarrier_t));
+    Ppoly_t **pointers = PolygonPointers(polygons, count);
+
+    Ppolybarriers(pointers, count, &barriers->edges, &barriers->count);
+    free(pointers);
+    return barriers;
+}
