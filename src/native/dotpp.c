@@ -123,3 +123,77 @@ Pbarrier_t *Ppolybarriers2(Ppoly_t *polygons, int count)
     free(pointers);
     return barriers;
 }
+
+/* Lays out the DOT file input with dot and writes it to output in format, as dot -T does. */
+int dotnet_dot(const char *input, const char *output, const char *format)
+{
+    FILE *file = fopen(input, "r");
+    GVC_t *context;
+    Agraph_t *graph;
+    int result = 1;
+
+    if (!file)
+        return 1;
+    context = gvContext();
+    graph = agread(file, NULL);
+    fclose(file);
+    if (graph) {
+        result = gvLayout(context, graph, "dot");
+        if (result == 0) {
+            result = gvRenderFilename(context, graph, format, output);
+            gvFreeLayout(context, graph);
+        }
+        agclose(graph);
+    }
+    gvFreeContext(context);
+    return result;
+}
+
+/* Appends a node with a zeroed value of size bytes before the list's head; returns the value. */
+static void *Append(dot_list *list, size_t size)
+{
+    dot_node *node = calloc(1, sizeof(dot_node) + size);
+
+    node->next = list->head;
+    node->prev = list->head->prev;
+    node->prev->next = node;
+    list->head->prev = node;
+    list->size++;
+    return node + 1;
+}
+
+/* Lays out the DOT text with dot and reads back the bounding box's size, each node's name and
+ * center, and each edge's spline control points. Text that does not parse leaves all empty. */
+void ReadLayout(const char *text, dot_size *size, dot_list *vertices, dot_list *edges)
+{
+    GVC_t *context = gvContext();
+    Agraph_t *graph = agmemread(text);
+    Agnode_t *node;
+    Agedge_t *edge;
+
+    if (graph && gvLayout(context, graph, "dot") == 0) {
+        size->width = (int)(GD_bb(graph).UR.x - GD_bb(graph).LL.x);
+        size->height = (int)(GD_bb(graph).UR.y - GD_bb(graph).LL.y);
+        for (node = agfstnode(graph); node; node = agnxtnode(graph, node)) {
+            dot_vertex *vertex = Append(vertices, sizeof(dot_vertex));
+
+            vertex->name.chars = strdup(agnameof(node));
+            vertex->pos = ND_coord(node);
+            for (edge = agfstout(graph, node); edge; edge = agnxtout(graph, edge)) {
+                dot_edge *positions = Append(edges, sizeof(dot_edge));
+                bezier *curve;
+
+                if (!ED_spl(edge))
+                    continue;
+                curve = &ED_spl(edge)->list[0];
+                positions->first = malloc(curve->size * sizeof(pointf));
+                memcpy(positions->first, curve->list, curve->size * sizeof(pointf));
+                positions->last = positions->end = positions->first + curve->size;
+            }
+        }
+        gvFreeLayout(context, graph);
+    }
+    if (graph)
+        agclose(graph);
+    gvFreeContext(context);
+}

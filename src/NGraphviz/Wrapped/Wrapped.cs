@@ -1,6 +1,8 @@
 namespace NGraphviz.Wrapped
 {
 using System;
+using System.Collections;
+using System.Drawing;
 using System.Runtime.InteropServices;
 
 /// <summary>
@@ -35,5 +37,57 @@ internal class StringPtr
 
 public class Graphviz
 {
+	/// <summary>
+	/// Renders a DOT file with dot to the output file in a format such as png, svg or plain.
+	/// </summary>
+	/// <returns>0 on success.</returns>
+	public static unsafe int Dot(string input, string output, string format)
+	{
+		return Module.dotnet_dot(new StringPtr(input).ToSTR(), new StringPtr(output).ToSTR(), new StringPtr(format).ToSTR());
+	}
+
+	/// <summary>
+	/// Lays out DOT text with dot, adds each node's name and center to vertices and each edge's
+	/// spline points to edges, and returns the graph's size; empty where the text does not parse.
+	/// </summary>
+	public static unsafe Size ReadLayout(string text, IDictionary vertices, IList edges)
+	{
+		dotpp.dot_size size;
+		std.p vertexList;
+		std.q edgeList;
+		Module.InitSize(&size);
+		Module.InitVertexList(&vertexList);
+		Module.InitEdgeList(&edgeList);
+		Module.ReadLayout(new StringPtr(text).ToSTR(), &size, &vertexList, &edgeList);
+
+		// A list iterator holds its node, whose first link is the next node; the end is the head.
+		std.p.const_iterator vertex, vertexEnd;
+		Module.VertexListEnd(&vertexList, (std.p.iterator*)&vertexEnd);
+		for (*(void**)&vertex = **(void***)&vertexEnd; Module.VertexIteratorsDiffer(&vertex, &vertexEnd); *(void**)&vertex = **(void***)&vertex)
+		{
+			dotpp.dot_vertex* value = Module.GetVertex(&vertex);
+			vertices[new string(Module.GetStringChars(&value->name))] = new PointF((float)value->pos.x, (float)value->pos.y);
+		}
+
+		std.q.const_iterator edge, edgeEnd;
+		Module.EdgeListEnd(&edgeList, (std.q.iterator*)&edgeEnd);
+		for (*(void**)&edge = **(void***)&edgeEnd; Module.EdgeIteratorsDiffer(&edge, &edgeEnd); *(void**)&edge = **(void***)&edge)
+		{
+			std.r* positions = &Module.GetEdge(&edge)->positions;
+			std.r.const_iterator position, positionsEnd;
+			Module.PositionsEnd(positions, &positionsEnd);
+			ArrayList points = new ArrayList();
+			for (Module.PositionsBegin(positions, &position); Module.PositionIteratorsDiffer(&position, &positionsEnd); Module.NextPosition(&position))
+			{
+				dotpp.dot_pos* point = Module.GetPosition(&position);
+				points.Add(new PointF((float)point->x, (float)point->y));
+			}
+			edges.Add(points.ToArray(typeof(PointF)));
+		}
+
+		Module.DestroyEdgeList(&edgeList);
+		Module.DestroyVertexList(&vertexList);
+		return new Size(size.width, size.height);
+	}
 }
 }
