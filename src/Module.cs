@@ -247,7 +247,7 @@ internal unsafe partial class Module
 	{
 		// A null first pointer means nothing was allocated, so the delete is skipped.
 		ulong first = (ulong)(*(long*)((byte*)positions + 8));
-		if (first != 0uL)
+		if (first != 0u)
 		{
 			@delete((void*)first);
 		}

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// String pointer that handles marshaled pointers.
 /// </summary>
-internal class StringPtr
+internal class StringPtr : IDisposable
 {
 	/// <summary>
 	/// Initializes a new instance of the <see cref="StringPtr"/> class.
@@ -32,6 +32,14 @@ internal class StringPtr
 		return (sbyte*)this.m_ptr.ToPointer();
 	}
 
+	/// <summary>
+	/// Frees the unmanaged copy of the string.
+	/// </summary>
+	public void Dispose()
+	{
+		Marshal.FreeHGlobal(this.m_ptr);
+	}
+
 	private IntPtr m_ptr;
 }
 
@@ -43,7 +51,10 @@ public class Graphviz
 	/// <returns>0 on success.</returns>
 	public static unsafe int Dot(string input, string output, string format)
 	{
-		return Module.dotnet_dot(new StringPtr(input).ToSTR(), new StringPtr(output).ToSTR(), new StringPtr(format).ToSTR());
+		using (StringPtr inputPtr = new StringPtr(input), outputPtr = new StringPtr(output), formatPtr = new StringPtr(format))
+		{
+			return Module.dotnet_dot(inputPtr.ToSTR(), outputPtr.ToSTR(), formatPtr.ToSTR());
+		}
 	}
 
 	/// <summary>
@@ -58,7 +69,10 @@ public class Graphviz
 		Module.InitSize(&size);
 		Module.InitVertexList(&vertexList);
 		Module.InitEdgeList(&edgeList);
-		Module.ReadLayout(new StringPtr(text).ToSTR(), &size, &vertexList, &edgeList);
+		using (StringPtr textPtr = new StringPtr(text))
+		{
+			Module.ReadLayout(textPtr.ToSTR(), &size, &vertexList, &edgeList);
+		}
 
 		// A list iterator holds its node, whose first link is the next node; the end is the head.
 		std.p.const_iterator vertex, vertexEnd;
