@@ -8,22 +8,22 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void DestroyException(exception* error);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void DestroyString(std.f* text);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern sbyte* GetStringChars(std.f* text);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void delete(void* memory);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ReleaseMemory(void* memory);
@@ -65,7 +65,7 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* handler);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int dotnet_dot(sbyte* input, sbyte* output, sbyte* format);
@@ -84,47 +84,47 @@ internal unsafe partial class Module
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void* @new(uint size);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ReadLayout(sbyte* text, dotpp.dot_size* size, std.p* vertices, std.q* edges);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void Pobsclose(vconfig_s* config);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern Pbarrier_t* Ppolybarriers2(Ppoly_t* polygons, int count);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern vconfig_s* Pobsopen2(Ppoly_t* polygons, int count);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void* Allocate(uint size);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void freepoly(Ppoly_t polygon);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int Proutespline(Pedge_t* barriers, int barrierCount, Ppoly_t path, Pxy_t* endSlopes, Ppoly_t* output);
 
-	[DllImport("libdotpp.so")]
+	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int Pobspath(vconfig_s* config, Pxy_t start, int startPolygon, Pxy_t end, int endPolygon, Ppoly_t* output);
