@@ -7,8 +7,7 @@ using System.IO;
 using NGraphviz;
 using NGraphviz.Wrapped;
 
-// Renders a DOT file, prints its layout, then routes a path from its first node to its last
-// around a small box at each other node.
+// Renders a DOT file, prints its layout and routes from its first node to its last around the rest.
 public static class Example
 {
 	public static void Main(string[] args)

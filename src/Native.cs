@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
-// The native types that Module's functions take, laid out as the structs of native/dotpp.c in a
-// 64-bit process, where every pointer slot is 8 bytes. Native code fills their fields.
+// Module's native types, laid out as native/dotpp.c's structs with 8-byte pointers; native code
+// fills their fields.
 #pragma warning disable 0649
 
 internal struct exception
@@ -43,7 +43,6 @@ internal unsafe struct Pbarrier_t
 
 namespace std
 {
-	// A string: the pointer to its characters.
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
 	internal struct f
 	{
@@ -57,7 +56,7 @@ namespace std
 	{
 	}
 
-	// The list of dot_vertex, and q that of dot_edge: a reserved slot, the head node, the size.
+	// A list: a reserved slot, the head node, the size.
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
 	internal struct p
 	{
@@ -86,7 +85,7 @@ namespace std
 		}
 	}
 
-	// The vector of dot_pos: a reserved slot, then first, last and end.
+	// A vector: a reserved slot, then first, last and end.
 	[StructLayout(LayoutKind.Sequential, Size = 32)]
 	internal struct r
 	{
@@ -96,7 +95,7 @@ namespace std
 		}
 	}
 
-	// The list nodes: two links, then the dot_vertex or dot_edge.
+	// A list node: two links, then its value.
 	internal struct bh
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 40)]

@@ -1,5 +1,4 @@
-/* The native half of NGraphviz: the heap, strings, lists and vectors that Module's helpers read,
- * and the calls into Debian's Graphviz libraries (gvc, cgraph, pathplan). */
+/* NGraphviz's native half: the heap and layouts that Module reads, and calls into Graphviz. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -9,7 +8,7 @@
 /* libpathplan's own, which Debian ships without a header. */
 vconfig_t *Pobsopen(Ppoly_t **obs, int n_obs);
 
-/* Layouts read by Module.cs, where every pointer slot is 8 bytes; a dot_pos is a pointf. */
+/* Layouts read by Module.cs, with 8-byte pointers; a dot_pos is a pointf. */
 typedef struct dot_string {
     char *chars;
 } dot_string;
@@ -124,7 +123,7 @@ Pbarrier_t *Ppolybarriers2(Ppoly_t *polygons, int count)
     return barriers;
 }
 
-/* Lays out the DOT file input with dot and writes it to output in format, as dot -T does. */
+/* Renders the DOT file input to output in format with dot, as dot -T does. */
 int dotnet_dot(const char *input, const char *output, const char *format)
 {
     FILE *file = fopen(input, "r");
@@ -162,8 +161,8 @@ static void *Append(dot_list *list, size_t size)
     return node + 1;
 }
 
-/* Lays out the DOT text with dot and reads back the bounding box's size, each node's name and
- * center, and each edge's spline control points. Text that does not parse leaves all empty. */
+/* Lays out the DOT text with dot and reads back its size, nodes and edges; all empty where it
+ * does not parse. */
 void ReadLayout(const char *text, dot_size *size, dot_list *vertices, dot_list *edges)
 {
     GVC_t *context = gvContext();
