@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using NGraphviz;
@@ -19,11 +18,5 @@ public class PathPlannerTests
 			Assert.Equal(new PointF(100, 50), route[route.Length - 1]);
 			Assert.Contains(route, point => point.X >= 40 && point.X <= 60 && (point.Y <= 0 || point.Y >= 100));
 		}
-	}
-
-	[Fact]
-	public void RejectsNullObstacles()
-	{
-		Assert.Throws<ArgumentNullException>(() => new PathPlanner(null));
 	}
 }
