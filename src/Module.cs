@@ -11,12 +11,12 @@ internal unsafe partial class Module
 	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void DestroyString(std.f* text);
+	public static extern void DestroyString(std.@string* text);
 
 	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern sbyte* GetStringChars(std.f* text);
+	public static extern sbyte* GetStringChars(std.@string* text);
 
 	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -30,11 +30,11 @@ internal unsafe partial class Module
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void DestroyLengthError(std.t* error);
+	public static extern void DestroyLengthError(std.length_error* error);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern std.f* ConstructLengthError(std.t* error, std.f* message);
+	public static extern std.@string* ConstructLengthError(std.length_error* error, std.@string* message);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -46,12 +46,12 @@ internal unsafe partial class Module
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void InitLengthError(sbyte* message, std.t* error);
+	public static extern void InitLengthError(sbyte* message, std.length_error* error);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SpecialName]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern std.t* LengthErrorCtor(std.t* error, int value, int flags);
+	public static extern std.length_error* LengthErrorCtor(std.length_error* error, int value, int flags);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -73,7 +73,7 @@ internal unsafe partial class Module
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SpecialName]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern std.f* CopyString(std.f* target, std.f* source);
+	public static extern std.@string* CopyString(std.@string* target, std.@string* source);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SpecialName]
@@ -133,7 +133,7 @@ internal unsafe partial class Module
 	{
 		// The message string sits 12 bytes into the error object, so this offset must match the
 		// native layout.
-		return GetStringChars((std.f*)((byte*)error + 12));
+		return GetStringChars((std.@string*)((byte*)error + 12));
 	}
 
 	[SpecialName]
@@ -259,7 +259,7 @@ internal unsafe partial class Module
 	public static void DestroyVertexNode(std.bh._Node* node)
 	{
 		// The vertex string is the payload at offset 16 of the node.
-		std.f* text = (std.f*)((byte*)node + 16);
+		std.@string* text = (std.@string*)((byte*)node + 16);
 		DestroyString(text);
 	}
 
@@ -271,6 +271,6 @@ internal unsafe partial class Module
 	public static void DestroyVertex(dotpp.dot_vertex* vertex)
 	{
 		// The vertex begins with its string, so its address is also the string's address.
-		DestroyString((std.f*)vertex);
+		DestroyString((std.@string*)vertex);
 	}
 }

@@ -44,11 +44,11 @@ internal unsafe struct Pbarrier_t
 namespace std
 {
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct f
+	internal struct @string
 	{
 	}
 
-	internal struct t
+	internal struct length_error
 	{
 	}
 
@@ -129,7 +129,7 @@ namespace dotpp
 
 	internal struct dot_vertex
 	{
-		public std.f name;
+		public std.@string name;
 		public dot_pos pos;
 	}
 
