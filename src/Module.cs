@@ -92,7 +92,7 @@ internal unsafe partial class Module
 	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void ReadLayout(sbyte* text, dotpp.dot_size* size, std.p* vertices, std.q* edges);
+	public static extern void ReadLayout(sbyte* text, dotpp.dot_size* size, std.vertex_list* vertices, std.edge_list* edges);
 
 	[DllImport("dotpp")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -144,27 +144,27 @@ internal unsafe partial class Module
 		return size;
 	}
 
-	public static std.r.const_iterator* PositionsBegin(std.r* positions, std.r.const_iterator* iterator)
+	public static std.vector.const_iterator* PositionsBegin(std.vector* positions, std.vector.const_iterator* iterator)
 	{
 		*(long*)iterator = *(long*)((byte*)positions + 8);
 		return iterator;
 	}
 
-	public static std.r.const_iterator* PositionsEnd(std.r* positions, std.r.const_iterator* iterator)
+	public static std.vector.const_iterator* PositionsEnd(std.vector* positions, std.vector.const_iterator* iterator)
 	{
 		*(long*)iterator = *(long*)((byte*)positions + 16);
 		return iterator;
 	}
 
 	[SpecialName]
-	public static std.p* InitVertexList(std.p* list)
+	public static std.vertex_list* InitVertexList(std.vertex_list* list)
 	{
 		*(long*)((byte*)list + 8) = (long)dz(list);
 		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
 
-	public static void DestroyVertexList(std.p* list)
+	public static void DestroyVertexList(std.vertex_list* list)
 	{
 		// The nodes are cleared before the head node is deleted, and the head field is zeroed
 		// afterwards so a second destroy does not free it again.
@@ -173,21 +173,21 @@ internal unsafe partial class Module
 		*(long*)((byte*)list + 8) = 0;
 	}
 
-	public static std.p.iterator* VertexListEnd(std.p* list, std.p.iterator* iterator)
+	public static std.vertex_list.iterator* VertexListEnd(std.vertex_list* list, std.vertex_list.iterator* iterator)
 	{
 		*(long*)iterator = *(long*)((byte*)list + 8);
 		return iterator;
 	}
 
 	[SpecialName]
-	public static std.q* InitEdgeList(std.q* list)
+	public static std.edge_list* InitEdgeList(std.edge_list* list)
 	{
 		*(long*)((byte*)list + 8) = (long)ea(list);
 		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
 
-	public static void DestroyEdgeList(std.q* list)
+	public static void DestroyEdgeList(std.edge_list* list)
 	{
 		// The nodes are cleared before the head node is freed, and the head field is then zeroed
 		// so the list is not freed twice.
@@ -196,54 +196,54 @@ internal unsafe partial class Module
 		*(long*)((byte*)list + 8) = 0;
 	}
 
-	public static std.q.iterator* EdgeListEnd(std.q* list, std.q.iterator* iterator)
+	public static std.edge_list.iterator* EdgeListEnd(std.edge_list* list, std.edge_list.iterator* iterator)
 	{
 		*(long*)iterator = *(long*)((byte*)list + 8);
 		return iterator;
 	}
 
-	public static dotpp.dot_vertex* GetVertex(std.p.const_iterator* iterator)
+	public static dotpp.dot_vertex* GetVertex(std.vertex_list.const_iterator* iterator)
 	{
 		// The node payload starts 16 bytes in, after the two link pointers.
 		return (dotpp.dot_vertex*)(*(byte**)iterator + 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static bool VertexIteratorsDiffer(std.p.const_iterator* iterator, std.p.const_iterator* right)
+	public static bool VertexIteratorsDiffer(std.vertex_list.const_iterator* iterator, std.vertex_list.const_iterator* right)
 	{
 		// Iterators are compared by their node addresses alone.
 		return *(long*)iterator != *(long*)right;
 	}
 
-	public static dotpp.dot_edge* GetEdge(std.q.const_iterator* iterator)
+	public static dotpp.dot_edge* GetEdge(std.edge_list.const_iterator* iterator)
 	{
 		return (dotpp.dot_edge*)(*(byte**)iterator + 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static bool EdgeIteratorsDiffer(std.q.const_iterator* iterator, std.q.const_iterator* right)
+	public static bool EdgeIteratorsDiffer(std.edge_list.const_iterator* iterator, std.edge_list.const_iterator* right)
 	{
 		return *(long*)iterator != *(long*)right;
 	}
 
-	public static dotpp.dot_pos* GetPosition(std.r.const_iterator* iterator)
+	public static dotpp.dot_pos* GetPosition(std.vector.const_iterator* iterator)
 	{
 		return *(dotpp.dot_pos**)iterator;
 	}
 
-	public static std.r.const_iterator* NextPosition(std.r.const_iterator* iterator)
+	public static std.vector.const_iterator* NextPosition(std.vector.const_iterator* iterator)
 	{
 		*(long*)iterator = *(long*)iterator + 16;
 		return iterator;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static bool PositionIteratorsDiffer(std.r.const_iterator* iterator, std.r.const_iterator* right)
+	public static bool PositionIteratorsDiffer(std.vector.const_iterator* iterator, std.vector.const_iterator* right)
 	{
 		return *(long*)iterator != *(long*)right;
 	}
 
-	public static void DestroyPositions(std.r* positions)
+	public static void DestroyPositions(std.vector* positions)
 	{
 		// A null first pointer means nothing was allocated, so the delete is skipped.
 		ulong first = (ulong)(*(long*)((byte*)positions + 8));
@@ -256,14 +256,14 @@ internal unsafe partial class Module
 		*(long*)((byte*)positions + 24) = 0;
 	}
 
-	public static void DestroyVertexNode(std.bh._Node* node)
+	public static void DestroyVertexNode(std.vertex_nodes._Node* node)
 	{
 		// The vertex string is the payload at offset 16 of the node.
 		std.@string* text = (std.@string*)((byte*)node + 16);
 		DestroyString(text);
 	}
 
-	public static void DestroyEdgeNode(std.bj._Node* node)
+	public static void DestroyEdgeNode(std.edge_nodes._Node* node)
 	{
 		ei((dotpp.dot_edge*)((byte*)node + 16));
 	}

@@ -58,7 +58,7 @@ namespace std
 
 	// A list: a reserved slot, the head node, the size.
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
-	internal struct p
+	internal struct vertex_list
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 8)]
 		internal struct iterator
@@ -72,7 +72,7 @@ namespace std
 	}
 
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
-	internal struct q
+	internal struct edge_list
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 8)]
 		internal struct iterator
@@ -87,7 +87,7 @@ namespace std
 
 	// A vector: a reserved slot, then first, last and end.
 	[StructLayout(LayoutKind.Sequential, Size = 32)]
-	internal struct r
+	internal struct vector
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 8)]
 		internal struct const_iterator
@@ -96,7 +96,7 @@ namespace std
 	}
 
 	// A list node: two links, then its value.
-	internal struct bh
+	internal struct vertex_nodes
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 40)]
 		internal struct _Node
@@ -104,7 +104,7 @@ namespace std
 		}
 	}
 
-	internal struct bj
+	internal struct edge_nodes
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 48)]
 		internal struct _Node
@@ -135,28 +135,28 @@ namespace dotpp
 
 	internal struct dot_edge
 	{
-		public std.r positions;
+		public std.vector positions;
 	}
 }
 
 internal unsafe partial class Module
 {
-	public static std.bh._Node* dz(std.p* list)
+	public static std.vertex_nodes._Node* dz(std.vertex_list* list)
 	{
-		return (std.bh._Node*)NewHead((uint)sizeof(std.bh._Node));
+		return (std.vertex_nodes._Node*)NewHead((uint)sizeof(std.vertex_nodes._Node));
 	}
 
-	public static std.bj._Node* ea(std.q* list)
+	public static std.edge_nodes._Node* ea(std.edge_list* list)
 	{
-		return (std.bj._Node*)NewHead((uint)sizeof(std.bj._Node));
+		return (std.edge_nodes._Node*)NewHead((uint)sizeof(std.edge_nodes._Node));
 	}
 
-	public static void eb(std.p* list)
+	public static void eb(std.vertex_list* list)
 	{
 		ClearList((byte*)list, false);
 	}
 
-	public static void ec(std.q* list)
+	public static void ec(std.edge_list* list)
 	{
 		ClearList((byte*)list, true);
 	}
@@ -184,11 +184,11 @@ internal unsafe partial class Module
 			byte* next = *(byte**)node;
 			if (edges)
 			{
-				DestroyEdgeNode((std.bj._Node*)node);
+				DestroyEdgeNode((std.edge_nodes._Node*)node);
 			}
 			else
 			{
-				DestroyVertexNode((std.bh._Node*)node);
+				DestroyVertexNode((std.vertex_nodes._Node*)node);
 			}
 			@delete(node);
 			node = next;

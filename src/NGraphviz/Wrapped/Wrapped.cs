@@ -64,8 +64,8 @@ public class Graphviz
 	public static unsafe Size ReadLayout(string text, IDictionary vertices, IList edges)
 	{
 		dotpp.dot_size size;
-		std.p vertexList;
-		std.q edgeList;
+		std.vertex_list vertexList;
+		std.edge_list edgeList;
 		Module.InitSize(&size);
 		Module.InitVertexList(&vertexList);
 		Module.InitEdgeList(&edgeList);
@@ -75,20 +75,20 @@ public class Graphviz
 		}
 
 		// A list iterator holds its node, whose first link is the next node; the end is the head.
-		std.p.const_iterator vertex, vertexEnd;
-		Module.VertexListEnd(&vertexList, (std.p.iterator*)&vertexEnd);
+		std.vertex_list.const_iterator vertex, vertexEnd;
+		Module.VertexListEnd(&vertexList, (std.vertex_list.iterator*)&vertexEnd);
 		for (*(void**)&vertex = **(void***)&vertexEnd; Module.VertexIteratorsDiffer(&vertex, &vertexEnd); *(void**)&vertex = **(void***)&vertex)
 		{
 			dotpp.dot_vertex* value = Module.GetVertex(&vertex);
 			vertices[new string(Module.GetStringChars(&value->name))] = new PointF((float)value->pos.x, (float)value->pos.y);
 		}
 
-		std.q.const_iterator edge, edgeEnd;
-		Module.EdgeListEnd(&edgeList, (std.q.iterator*)&edgeEnd);
+		std.edge_list.const_iterator edge, edgeEnd;
+		Module.EdgeListEnd(&edgeList, (std.edge_list.iterator*)&edgeEnd);
 		for (*(void**)&edge = **(void***)&edgeEnd; Module.EdgeIteratorsDiffer(&edge, &edgeEnd); *(void**)&edge = **(void***)&edge)
 		{
-			std.r* positions = &Module.GetEdge(&edge)->positions;
-			std.r.const_iterator position, positionsEnd;
+			std.vector* positions = &Module.GetEdge(&edge)->positions;
+			std.vector.const_iterator position, positionsEnd;
 			Module.PositionsEnd(positions, &positionsEnd);
 			ArrayList points = new ArrayList();
 			for (Module.PositionsBegin(positions, &position); Module.PositionIteratorsDiffer(&position, &positionsEnd); Module.NextPosition(&position))
