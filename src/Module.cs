@@ -159,7 +159,7 @@ internal unsafe partial class Module
 	[SpecialName]
 	public static std.vertex_list* InitVertexList(std.vertex_list* list)
 	{
-		*(long*)((byte*)list + 8) = (long)dz(list);
+		*(long*)((byte*)list + 8) = (long)NewVertexListHead(list);
 		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
@@ -168,7 +168,7 @@ internal unsafe partial class Module
 	{
 		// The nodes are cleared before the head node is deleted, and the head field is zeroed
 		// afterwards so a second destroy does not free it again.
-		eb(list);
+		ClearVertexList(list);
 		@delete((void*)*(long*)((byte*)list + 8));
 		*(long*)((byte*)list + 8) = 0;
 	}
@@ -182,7 +182,7 @@ internal unsafe partial class Module
 	[SpecialName]
 	public static std.edge_list* InitEdgeList(std.edge_list* list)
 	{
-		*(long*)((byte*)list + 8) = (long)ea(list);
+		*(long*)((byte*)list + 8) = (long)NewEdgeListHead(list);
 		*(long*)((byte*)list + 16) = 0;
 		return list;
 	}
@@ -191,7 +191,7 @@ internal unsafe partial class Module
 	{
 		// The nodes are cleared before the head node is freed, and the head field is then zeroed
 		// so the list is not freed twice.
-		ec(list);
+		ClearEdgeList(list);
 		@delete((void*)*(long*)((byte*)list + 8));
 		*(long*)((byte*)list + 8) = 0;
 	}
@@ -265,7 +265,7 @@ internal unsafe partial class Module
 
 	public static void DestroyEdgeNode(std.edge_nodes._Node* node)
 	{
-		ei((dotpp.dot_edge*)((byte*)node + 16));
+		DestroyEdge((dotpp.dot_edge*)((byte*)node + 16));
 	}
 
 	public static void DestroyVertex(dotpp.dot_vertex* vertex)

@@ -141,27 +141,27 @@ namespace dotpp
 
 internal unsafe partial class Module
 {
-	public static std.vertex_nodes._Node* dz(std.vertex_list* list)
+	public static std.vertex_nodes._Node* NewVertexListHead(std.vertex_list* list)
 	{
 		return (std.vertex_nodes._Node*)NewHead((uint)sizeof(std.vertex_nodes._Node));
 	}
 
-	public static std.edge_nodes._Node* ea(std.edge_list* list)
+	public static std.edge_nodes._Node* NewEdgeListHead(std.edge_list* list)
 	{
 		return (std.edge_nodes._Node*)NewHead((uint)sizeof(std.edge_nodes._Node));
 	}
 
-	public static void eb(std.vertex_list* list)
+	public static void ClearVertexList(std.vertex_list* list)
 	{
 		ClearList((byte*)list, false);
 	}
 
-	public static void ec(std.edge_list* list)
+	public static void ClearEdgeList(std.edge_list* list)
 	{
 		ClearList((byte*)list, true);
 	}
 
-	public static void ei(dotpp.dot_edge* edge)
+	public static void DestroyEdge(dotpp.dot_edge* edge)
 	{
 		DestroyPositions(&edge->positions);
 	}
